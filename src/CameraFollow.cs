@@ -115,9 +115,9 @@ public class CameraFollow : MonoBehaviour
             t -= Time.deltaTime;
 
             // Each frame multiplies the current value by t, so the glitch fades much faster than
-            // linearly; colorDrift follows scanLineJitter, not its own value.
+            // linearly.
             analogGlitch.scanLineJitter = analogGlitch.scanLineJitter * t;
-            analogGlitch.colorDrift     = analogGlitch.scanLineJitter * t;
+            analogGlitch.colorDrift     = analogGlitch.colorDrift * t;
 
             yield return null;
         }
