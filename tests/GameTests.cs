@@ -15,26 +15,27 @@ public class GameTests
     /// <summary>
     /// The scene after the camera reached the wheels pose and the race started.
     /// </summary>
-    static GameController Started()
+    internal static GameController Started()
     {
         GameController game = Example.Build();
         Engine.Run(2f);
         return game;
     }
 
+    /// <summary>
+    /// The started scene, steered left until the car died on the wall.
+    /// </summary>
+    internal static GameController Crashed()
+    {
+        GameController game = Started();
+        Example.SetInput("left");
+        for (int i = 0; i < 500 && game.carMover.carStay != CarMover.CarStay.dead; i++) Engine.Step();
+        return game;
+    }
+
     static Transform Car(GameController game) { return game.carMover.transform; }
 
     static Rigidbody Body(GameController game) { return game.carMover.GetComponent<Rigidbody>(); }
-
-    static int Tagged(Transform parent, string tag)
-    {
-        int n = 0;
-        for (int i = 0; i < parent.childCount; i++)
-        {
-            if (parent.GetChild(i).CompareTag(tag) && parent.GetChild(i).gameObject.activeInHierarchy) n++;
-        }
-        return n;
-    }
 
     [Fact]
     public void StartEasesToWheelsPoseThenRaces()
@@ -92,8 +93,8 @@ public class GameTests
         Transform first = SectionManager.instance.sections[0];
         Engine.Run(6f);
         Assert.Equal(400f, first.position.z);
-        Assert.Equal(8, Tagged(first, "Near"));
-        Assert.InRange(Tagged(first, "Fuel"), 0, 1);
+        Assert.Equal(8, RuleTests.Children(first, "Near").Length);
+        Assert.InRange(RuleTests.Children(first, "Fuel").Length, 0, 1);
         Assert.Equal(3.05f, BlockManager.instance.hardest, 4);
     }
 
@@ -116,9 +117,7 @@ public class GameTests
     [Fact]
     public void CrashIntoWallKillsShakesAndEndsTheRun()
     {
-        GameController game = Started();
-        Example.SetInput("left");
-        for (int i = 0; i < 500 && game.carMover.carStay != CarMover.CarStay.dead; i++) Engine.Step();
+        GameController game = Crashed();
         Assert.Equal(CarMover.CarStay.dead, game.carMover.carStay);
         Assert.False(InputController.instance._isRotateWhhels);
         Assert.True(Body(game).useGravity);

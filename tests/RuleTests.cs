@@ -8,7 +8,10 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-    static Transform[] Children(Transform parent, string tag)
+    /// <summary>
+    /// The active children with the tag.
+    /// </summary>
+    internal static Transform[] Children(Transform parent, string tag)
     {
         return Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i))
             .Where(t => t.CompareTag(tag) && t.gameObject.activeInHierarchy).ToArray();
@@ -78,8 +81,7 @@ public class RuleTests
     [Fact]
     public void SteeringAxisEasesKeepsDeadZoneAndDropsOnReversal()
     {
-        Example.Build();
-        Engine.Run(2f);
+        GameTests.Started();
         InputController input = InputController.instance;
         Example.SetInput("right");
         Engine.Run(0.1f);
@@ -109,10 +111,7 @@ public class RuleTests
     [Fact]
     public void CarDiesOnceAndLaterHitsOnlyExplode()
     {
-        GameController game = Example.Build();
-        Engine.Run(2f);
-        Example.SetInput("left");
-        for (int i = 0; i < 500 && game.carMover.carStay != CarMover.CarStay.dead; i++) Engine.Step();
+        GameController game = GameTests.Crashed();
         Engine.Run(1f);
 
         Rigidbody body = game.carMover.GetComponent<Rigidbody>();
