@@ -20,7 +20,6 @@ namespace UnityEngine
     {
         public const float step = 0.02f;
 
-        internal static List<GameObject> objects   = new List<GameObject>();
         internal static List<Component> components = new List<Component>();
         internal static List<KeyValuePair<MonoBehaviour, IEnumerator>> coroutines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
         static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -30,7 +29,6 @@ namespace UnityEngine
         /// </summary>
         public static void Clear()
         {
-            objects.Clear();
             components.Clear();
             coroutines.Clear();
             Physics.Clear();

@@ -42,7 +42,6 @@ namespace UnityEngine
         {
             this.name = name;
             transform = AddComponent<Transform>();
-            Engine.objects.Add(this);
         }
 
         public bool activeSelf { get { return active; } }
