@@ -73,6 +73,7 @@ public class BlockManager : MonoBehaviour
         {
             GameObject go = Instantiate(blocks[Random.Range(0, blocks.Length)], pos, rot) as GameObject;
             go.SetActive(true);
+            polledBlocks.Add(go);
             return go;
         }
 

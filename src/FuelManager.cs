@@ -69,11 +69,12 @@ public class FuelManager:MonoBehaviour
 			}
 		}
 
-		// Objects made here never join the pool, so they are not reused later.
+		// Objects made here join the pool, so they are reused once handed back.
 		if(canInstantiate)
 		{
 			GameObject G = GameObject.Instantiate(fuel, pos, rot) as GameObject;
 			G.SetActive(true);
+			polledFuels.Add(G);
 			return G;
 		}
 
@@ -98,6 +99,7 @@ public class FuelManager:MonoBehaviour
 		{
 			GameObject G = GameObject.Instantiate(fuelExsplosion, pos, rot) as GameObject;
 			G.SetActive(true);
+			polledFuelExplosions.Add(G);
 			return G;
 		}
 
@@ -112,6 +114,7 @@ public class FuelManager:MonoBehaviour
 		fuelTransform.gameObject.SetActive(false);
 
 		GameObject fuelExp = GetFuelExplosion(fuelTransform.position, fuelTransform.rotation);
+		if(fuelExp == null)return;
 		Killer K = fuelExp.GetComponent<Killer>();
 		K.Kill(2f, parentFuel);
 	}

@@ -114,6 +114,12 @@ public class InputController : MonoBehaviour
                             }
                             carMover.turnValue = GetAxis(AxisType.horizontal, 1f);
                         }
+                        else if (touchCount == 1)
+                        {
+                            // A lone touch held outside the lower half steers nowhere, so the
+                            // turn eases back to zero.
+                            carMover.turnValue = GetAxis(AxisType.horizontal, 0);
+                        }
                     }
                     else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                     {

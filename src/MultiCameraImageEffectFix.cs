@@ -9,22 +9,24 @@ using UnityEngine.Rendering;
 public class MultiCameraImageEffectFix: MonoBehaviour
 {
     private RenderTexture resultAfterImageEffects;
+    private CommandBuffer buffer;
   
     void Awake()
     {
-        CommandBuffer buffer = new CommandBuffer();
+        buffer = new CommandBuffer();
         buffer.name = "MultiCameraImageEffectFix";
-        // The buffer captures the texture reference present at Awake, before OnRenderImage has
-        // assigned anything.
         buffer.Blit(resultAfterImageEffects, BuiltinRenderTextureType.CameraTarget);
         GetComponent<Camera>().AddCommandBuffer(CameraEvent.AfterImageEffects, buffer);
     }
  
     /// <summary>
-    /// Stores the source without writing dest, so nothing is copied to the destination here.
+    /// Stores the source without writing dest and records it as the buffer's blit source, so the
+    /// buffer copies this frame's result to the camera target.
     /// </summary>
     void OnRenderImage(RenderTexture src, RenderTexture dest)
     {
         resultAfterImageEffects = src;
+        buffer.Clear();
+        buffer.Blit(resultAfterImageEffects, BuiltinRenderTextureType.CameraTarget);
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Kino;
@@ -244,5 +245,11 @@ public class GameTests
         CommandBuffer buffer = game.cameraFollow.GetComponent<Camera>().GetCommandBuffers(CameraEvent.AfterImageEffects).Single();
         Assert.Equal("MultiCameraImageEffectFix", buffer.name);
         Assert.Equal(BuiltinRenderTextureType.CameraTarget, buffer.blits.Single().Value);
+
+        // The renderer hands the image-effect result to OnRenderImage; the buffer then copies it.
+        RenderTexture result = new RenderTexture();
+        MultiCameraImageEffectFix fix = game.cameraFollow.GetComponent<MultiCameraImageEffectFix>();
+        typeof(MultiCameraImageEffectFix).GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fix, new object[] { result, null });
+        Assert.Same(result, buffer.blits.Single().Key);
     }
 }

@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's UnityEngine.Rendering command buffers, written from what the game's
-// scripts call: a buffer only records its blits.
+// scripts call: a buffer only records its blits and can clear them.
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
@@ -16,6 +16,11 @@ namespace UnityEngine.Rendering
         public void Blit(RenderTexture source, BuiltinRenderTextureType destination)
         {
             blits.Add(new KeyValuePair<RenderTexture, BuiltinRenderTextureType>(source, destination));
+        }
+
+        public void Clear()
+        {
+            blits.Clear();
         }
     }
 }
