@@ -71,7 +71,7 @@ public class BlockManager : MonoBehaviour
 
         if (canInstantiate)
         {
-            GameObject go = Instantiate(blocks[Random.Range(0, blocks.Length)], pos, rot) as GameObject;
+            GameObject go = Instantiate(blocks[Random.Range(0, blocks.Length)], pos, rot);
             go.SetActive(true);
             polledBlocks.Add(go);
             return go;
@@ -102,14 +102,13 @@ public class BlockManager : MonoBehaviour
         {
             for (int i = 0; i < matrixYLenht; i++)
             {
-                Vector3 pos =   new Vector3(Random.Range(_forZoneToX + blockSize, _forZoneToX + (widthX) - blockSize), 0, 
+                Vector3 pos =   new Vector3(Random.Range(_forZoneToX + blockSize, _forZoneToX + widthX - blockSize), 0, 
                                             Random.Range(_forZoneToZ + blockSize, _forZoneToZ + widthZ - blockSize)) + v;
 
                 GameObject aba  = GetBlock(pos, Quaternion.identity);
                 if (aba != null)
                 {
-                    Transform aba_t = aba.GetComponent<Transform>();
-                    aba_t.SetParent(section);
+                    aba.GetComponent<Transform>().SetParent(section);
                 }
 
                 _forZoneToX += widthX;

@@ -171,8 +171,7 @@ public class CarMover : MonoBehaviour
 
             if (_particleSystems != null)
             {
-                ParticleSystem.EmissionModule _emis = _particleSystems.emission;
-                dustTrails[i] = _emis;
+                dustTrails[i] = _particleSystems.emission;
             }
         }
 
@@ -195,14 +194,11 @@ public class CarMover : MonoBehaviour
         switch (collider.tag)
         {
             case "Section":
-                Vector3 posTr = collider.GetComponent<Transform>().position;
-                SectionManager.instance.CarInTrigger(posTr);
+                SectionManager.instance.CarInTrigger(collider.GetComponent<Transform>().position);
                 break;
 
             case "Fuel":
-                Transform _fuelTr = collider.GetComponent<Transform>();
-
-                FuelManager.instance.FuelAccess(_fuelTr);
+                FuelManager.instance.FuelAccess(collider.GetComponent<Transform>());
 
                 break;
 
@@ -256,7 +252,7 @@ public class CarMover : MonoBehaviour
 
         // When the pool is exhausted, the extra explosion is created outside the pool and not
         // reused.
-        return Instantiate(explosionPrefab, poscollision, Quaternion.identity) as GameObject;
+        return Instantiate(explosionPrefab, poscollision, Quaternion.identity);
     }
 
     /// <summary>
@@ -295,8 +291,7 @@ public class CarMover : MonoBehaviour
             body.angularDrag    = 0.05f;
             body.useGravity     = true;
 
-            Vector3 currentVelocity = body.velocity;
-            Vector3 newPos = currentVelocity.normalized;
+            Vector3 newPos = body.velocity.normalized;
             body.velocity = Vector3.zero;
             // Throws the car away along the contact normal plus its travel direction, with
             // velocity zeroed first.
@@ -306,9 +301,7 @@ public class CarMover : MonoBehaviour
             GameController.instance.MoveAction(9);
         }
 
-        GameObject _explosionParticle = GetExplosionObj(point);
-
-        _explosionParticle.SetActive(true);
+        GetExplosionObj(point).SetActive(true);
 
         if (_soundOn)
         {

@@ -72,7 +72,7 @@ public class FuelManager:MonoBehaviour
 		// Objects made here join the pool, so they are reused once handed back.
 		if(canInstantiate)
 		{
-			GameObject G = GameObject.Instantiate(fuel, pos, rot) as GameObject;
+			GameObject G = GameObject.Instantiate(fuel, pos, rot);
 			G.SetActive(true);
 			polledFuels.Add(G);
 			return G;
@@ -97,7 +97,7 @@ public class FuelManager:MonoBehaviour
 
 		if(canInstantiate)
 		{
-			GameObject G = GameObject.Instantiate(fuelExsplosion, pos, rot) as GameObject;
+			GameObject G = GameObject.Instantiate(fuelExsplosion, pos, rot);
 			G.SetActive(true);
 			polledFuelExplosions.Add(G);
 			return G;
@@ -115,8 +115,7 @@ public class FuelManager:MonoBehaviour
 
 		GameObject fuelExp = GetFuelExplosion(fuelTransform.position, fuelTransform.rotation);
 		if(fuelExp == null)return;
-		Killer K = fuelExp.GetComponent<Killer>();
-		K.Kill(2f, parentFuel);
+		fuelExp.GetComponent<Killer>().Kill(2f, parentFuel);
 	}
 
 	/// <summary>
@@ -140,8 +139,7 @@ public class FuelManager:MonoBehaviour
 			if(cols.Length > 1)continue;
 			GameObject fuel = GetFuel(pos, Quaternion.identity);
 			if(fuel == null)return false;
-			Transform fuelTransofrm = fuel.GetComponent<Transform>();
-			fuelTransofrm.SetParent(section);
+			fuel.GetComponent<Transform>().SetParent(section);
 			return true;
 		}
 		return false;
