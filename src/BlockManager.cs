@@ -13,7 +13,7 @@ public class BlockManager : MonoBehaviour
 
     Transform parentBlocks;
 
-    List<GameObject> polledBlocks;
+    List<GameObject> pooledBlocks;
 
     public int maxCountBlocks   = 20;
     public bool canInstantiate  = true;
@@ -33,7 +33,7 @@ public class BlockManager : MonoBehaviour
 
         parentBlocks = gameObject.GetComponent<Transform>();
 
-        polledBlocks = new List<GameObject>();
+        pooledBlocks = new List<GameObject>();
 
         // The pool holds maxCountBlocks copies of every prefab, 20 each by default.
         for (int j = 0; j < blocks.Length; j++)
@@ -43,7 +43,7 @@ public class BlockManager : MonoBehaviour
                 GameObject b = Instantiate(blocks[j]);
                 b.GetComponent<Transform>().SetParent(parentBlocks);
                 b.SetActive(false);
-                polledBlocks.Add(b);
+                pooledBlocks.Add(b);
             }
         }
     }
@@ -54,18 +54,18 @@ public class BlockManager : MonoBehaviour
     /// </summary>
     GameObject GetBlock(Vector3 pos, Quaternion rot)
     {
-        for (int i = 0; i < polledBlocks.Count; i++)
+        for (int i = 0; i < pooledBlocks.Count; i++)
         {
-            int r = Random.Range(0, polledBlocks.Count);
+            int r = Random.Range(0, pooledBlocks.Count);
 
-            if (!polledBlocks[r].activeInHierarchy)
+            if (!pooledBlocks[r].activeInHierarchy)
             {
-                Transform t = polledBlocks[r].GetComponent<Transform>();
+                Transform t = pooledBlocks[r].GetComponent<Transform>();
                 t.position  = pos;
                 t.rotation  = rot;
 
-                polledBlocks[r].SetActive(true);
-                return polledBlocks[r];
+                pooledBlocks[r].SetActive(true);
+                return pooledBlocks[r];
             }
         }
 
@@ -73,7 +73,7 @@ public class BlockManager : MonoBehaviour
         {
             GameObject go = Instantiate(blocks[Random.Range(0, blocks.Length)], pos, rot);
             go.SetActive(true);
-            polledBlocks.Add(go);
+            pooledBlocks.Add(go);
             return go;
         }
 

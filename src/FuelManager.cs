@@ -8,8 +8,8 @@ public class FuelManager:MonoBehaviour
 	public GameObject fuel;
 	public GameObject fuelExsplosion;
 
-	List<GameObject> polledFuels;
-	List<GameObject> polledFuelExplosions;
+	List<GameObject> pooledFuels;
+	List<GameObject> pooledFuelExplosions;
 	Transform parentFuel;
 
 	public int maxCountBlocks = 20;
@@ -37,35 +37,35 @@ public class FuelManager:MonoBehaviour
 
 		parentFuel = this.gameObject.GetComponent<Transform>();
 
-		polledFuels = new List<GameObject>();
-		polledFuelExplosions = new List<GameObject>();
+		pooledFuels = new List<GameObject>();
+		pooledFuelExplosions = new List<GameObject>();
 		for(int i = 0; i < maxCountBlocks; i++)
 		{
 			GameObject F = GameObject.Instantiate(fuel);
 			F.GetComponent<Transform>()
 				.SetParent(parentFuel);
 			F.SetActive(false);
-			polledFuels.Add(F);
+			pooledFuels.Add(F);
 
 			GameObject FE = GameObject.Instantiate(fuelExsplosion);
 			FE.GetComponent<Transform>()
 				.SetParent(parentFuel);
 			FE.SetActive(false);
-			polledFuelExplosions.Add(FE);
+			pooledFuelExplosions.Add(FE);
 		}
 	}
 
 	public GameObject GetFuel(Vector3 pos, Quaternion rot)
 	{
-		for(int i = 0; i < polledFuels.Count; i++)
+		for(int i = 0; i < pooledFuels.Count; i++)
 		{
-			if(polledFuels[i].activeInHierarchy == false)
+			if(pooledFuels[i].activeInHierarchy == false)
 			{
-				Transform t = polledFuels[i].GetComponent<Transform>();
+				Transform t = pooledFuels[i].GetComponent<Transform>();
 				t.position = pos;
 				t.rotation = rot;
-				polledFuels[i].SetActive(true);
-				return polledFuels[i];
+				pooledFuels[i].SetActive(true);
+				return pooledFuels[i];
 			}
 		}
 
@@ -74,7 +74,7 @@ public class FuelManager:MonoBehaviour
 		{
 			GameObject G = GameObject.Instantiate(fuel, pos, rot);
 			G.SetActive(true);
-			polledFuels.Add(G);
+			pooledFuels.Add(G);
 			return G;
 		}
 
@@ -83,15 +83,15 @@ public class FuelManager:MonoBehaviour
 
 	public GameObject GetFuelExplosion(Vector3 pos, Quaternion rot)
 	{
-		for(int i = 0; i < polledFuelExplosions.Count; i++)
+		for(int i = 0; i < pooledFuelExplosions.Count; i++)
 		{
-			if(polledFuelExplosions[i].activeInHierarchy == false)
+			if(pooledFuelExplosions[i].activeInHierarchy == false)
 			{
-				Transform t = polledFuelExplosions[i].GetComponent<Transform>();
+				Transform t = pooledFuelExplosions[i].GetComponent<Transform>();
 				t.position = pos;
 				t.rotation = rot;
-				polledFuelExplosions[i].SetActive(true);
-				return polledFuelExplosions[i];
+				pooledFuelExplosions[i].SetActive(true);
+				return pooledFuelExplosions[i];
 			}
 		}
 
@@ -99,7 +99,7 @@ public class FuelManager:MonoBehaviour
 		{
 			GameObject G = GameObject.Instantiate(fuelExsplosion, pos, rot);
 			G.SetActive(true);
-			polledFuelExplosions.Add(G);
+			pooledFuelExplosions.Add(G);
 			return G;
 		}
 

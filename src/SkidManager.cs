@@ -10,19 +10,19 @@ public class SkidManager : MonoBehaviour
     public GameObject skidPrefab;
     public int maxCountSkids    = 20;
 
-    GameObject[] polledSkids;
+    GameObject[] pooledSkids;
     int oldest;
 
     void Awake()
     {
         instance = this;
 
-        polledSkids = new GameObject[maxCountSkids];
+        pooledSkids = new GameObject[maxCountSkids];
         for (int i = 0; i < maxCountSkids; i++)
         {
-            polledSkids[i] = Instantiate(skidPrefab);
-            polledSkids[i].GetComponent<Transform>().SetParent(transform);
-            polledSkids[i].SetActive(false);
+            pooledSkids[i] = Instantiate(skidPrefab);
+            pooledSkids[i].GetComponent<Transform>().SetParent(transform);
+            pooledSkids[i].SetActive(false);
         }
     }
 
@@ -31,8 +31,8 @@ public class SkidManager : MonoBehaviour
     /// </summary>
     public void MarkSkid(Transform hoverPoint)
     {
-        GameObject skid = polledSkids[oldest];
-        oldest          = (oldest + 1) % polledSkids.Length;
+        GameObject skid = pooledSkids[oldest];
+        oldest          = (oldest + 1) % pooledSkids.Length;
 
         Transform t     = skid.GetComponent<Transform>();
         t.SetParent(hoverPoint);
@@ -46,9 +46,9 @@ public class SkidManager : MonoBehaviour
     /// </summary>
     public void UnMarkSkid(Transform hoverPoint)
     {
-        for (int i = 0; i < polledSkids.Length; i++)
+        for (int i = 0; i < pooledSkids.Length; i++)
         {
-            Transform t = polledSkids[i].GetComponent<Transform>();
+            Transform t = pooledSkids[i].GetComponent<Transform>();
             if (t.parent == hoverPoint)
             {
                 t.SetParent(transform);
