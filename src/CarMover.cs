@@ -78,13 +78,13 @@ public class CarMover : MonoBehaviour
     /// <summary>
     /// Adds a new AudioSource on this object each call, so call once per clip.
     /// </summary>
-    private void SetAudioSource(out AudioSource aS, AudioClip a, bool aLoop, float aVolume, float aPinch, bool playClip = false)
+    private void SetAudioSource(out AudioSource aS, AudioClip a, bool aLoop, float aVolume, float aPitch, bool playClip = false)
     {
         aS = gameObject.AddComponent<AudioSource>();
         aS.clip = a;
         aS.loop = aLoop;
         aS.volume = aVolume;
-        aS.pitch = aPinch;
+        aS.pitch = aPitch;
 
         if (playClip)
         {
@@ -108,22 +108,22 @@ public class CarMover : MonoBehaviour
 
         // Skid volume scales with yaw rate: below 0.5 rad/s it is silent, at 2.5 rad/s it reaches
         // 0.5.
-        float dt = Mathf.Abs(body.angularVelocity.y);
+        float yawRate = Mathf.Abs(body.angularVelocity.y);
 
-        float __velocity = Mathf.Abs(body.velocity.sqrMagnitude);
-        float myCof = dt > 0.5f ? dt / 5f : 0;
+        float sqrSpeed = Mathf.Abs(body.velocity.sqrMagnitude);
+        float skidCof = yawRate > 0.5f ? yawRate / 5f : 0;
 
         // Two linear pitch ranges meeting near sqrMagnitude 300: 300 gives 2.49 on the low side,
         // 2.75 on the high side, so pitch jumps there.
-        float pitch = __velocity < 300f ? __velocity * 0.0033f + 1.5f : (__velocity - 300f) * 0.0007f + 2.75f;
+        float pitch = sqrSpeed < 300f ? sqrSpeed * 0.0033f + 1.5f : (sqrSpeed - 300f) * 0.0007f + 2.75f;
 
-        SHOW = __velocity;
+        SHOW = sqrSpeed;
 
         switch (carStay)
         {
             case CarStay.drive:
             case CarStay.stay:
-                audioCar.skiddingClipS.volume   = myCof * volumeCof;
+                audioCar.skiddingClipS.volume   = skidCof * volumeCof;
                 audioCar.motorPlayClipS.pitch   = pitch;
                 break;
             case CarStay.dead:
@@ -134,7 +134,7 @@ public class CarMover : MonoBehaviour
     }
 
     #region Rotations
-    void RatateWheelsForvard()
+    void RotateWheelsForward()
     {
         float val = InputController.instance.xValue * 40;
 
@@ -291,11 +291,11 @@ public class CarMover : MonoBehaviour
             body.angularDrag    = 0.05f;
             body.useGravity     = true;
 
-            Vector3 newPos = body.velocity.normalized;
+            Vector3 direction = body.velocity.normalized;
             body.velocity = Vector3.zero;
             // Throws the car away along the contact normal plus its travel direction, with
             // velocity zeroed first.
-            body.AddForceAtPosition(500 * (normal + newPos), point, ForceMode.Impulse);
+            body.AddForceAtPosition(500 * (normal + direction), point, ForceMode.Impulse);
 
             GameController.instance.MoveAction(12);
             GameController.instance.MoveAction(9);
@@ -322,16 +322,16 @@ public class CarMover : MonoBehaviour
 
         UpdateVolumeAudio();
 
-        RatateWheelsForvard();
+        RotateWheelsForward();
 
         switch (carStay)
         {
             case CarStay.drive:
                 Transform t = GetComponent<Transform>();
 
-                bool driveval = false;
+                bool grounded = false;
 
-                float dt = Mathf.Abs(body.angularVelocity.y);
+                float yawRate = Mathf.Abs(body.angularVelocity.y);
 
                 for (int i = 0; i < hoverPoints.Length; i++)
                 {
@@ -342,15 +342,15 @@ public class CarMover : MonoBehaviour
                         // Lift shrinks linearly with height: at half hoverHeight the point gets
                         // half hoverForce, at hoverHeight none.
                         body.AddForceAtPosition(Vector3.up * hoverForce * (1f - (hit.distance / hoverHeight)), hvP.position);
-                        driveval = true;
+                        grounded = true;
                         dustTrails[i].enabled = true;
 
-                        if (dt > 0.5f && !_isSkided[i])
+                        if (yawRate > 0.5f && !_isSkided[i])
                         {
                             SkidManager.instance.MarkSkid(hvP);
                             _isSkided[i] = true;
                         }
-                        else if (dt <= 0.5f && _isSkided[i])
+                        else if (yawRate <= 0.5f && _isSkided[i])
                         {
                             SkidManager.instance.UnMarkSkid(hvP);
                             _isSkided[i] = false;
@@ -370,7 +370,7 @@ public class CarMover : MonoBehaviour
                         }
                         dustTrails[i].enabled = false;
 
-                        if (dt <= 0.5f && _isSkided[i])
+                        if (yawRate <= 0.5f && _isSkided[i])
                         {
                             SkidManager.instance.UnMarkSkid(hvP);
                             _isSkided[i] = false;
@@ -378,7 +378,7 @@ public class CarMover : MonoBehaviour
                     }
                 }
 
-                if (driveval)
+                if (grounded)
                 {
                     body.drag = groundedDrag;
                 }
