@@ -88,27 +88,27 @@ public class BlockManager : MonoBehaviour
         float _forZoneToZ   = matrixZ.x;
 
         // Obstacles per row: round(hardest), at most 7; default 3.
-        float matrixYLenht  = Mathf.Round(hardest);
-        if(matrixYLenht >= 7) { matrixYLenht = 7; }
+        float blocksPerRow  = Mathf.Round(hardest);
+        if(blocksPerRow >= 7) { blocksPerRow = 7; }
 
-        int matrixXLenght   = 3;
+        int rowCount        = 3;
 
         // With the defaults and 3 per row, each cell is 30 wide in x and about 33.3 in z; blocks
         // keep blockSize from cell edges.
-        float widthX        = matrixX.y * 2 / matrixYLenht;
-        float widthZ        = matrixZ.y * 2 / matrixXLenght;
+        float widthX        = matrixX.y * 2 / blocksPerRow;
+        float widthZ        = matrixZ.y * 2 / rowCount;
 
-        for (int r = 0; r < matrixXLenght; r++)
+        for (int r = 0; r < rowCount; r++)
         {
-            for (int i = 0; i < matrixYLenht; i++)
+            for (int i = 0; i < blocksPerRow; i++)
             {
                 Vector3 pos =   new Vector3(Random.Range(_forZoneToX + blockSize, _forZoneToX + widthX - blockSize), 0, 
                                             Random.Range(_forZoneToZ + blockSize, _forZoneToZ + widthZ - blockSize)) + v;
 
-                GameObject aba  = GetBlock(pos, Quaternion.identity);
-                if (aba != null)
+                GameObject block = GetBlock(pos, Quaternion.identity);
+                if (block != null)
                 {
-                    aba.GetComponent<Transform>().SetParent(section);
+                    block.GetComponent<Transform>().SetParent(section);
                 }
 
                 _forZoneToX += widthX;
@@ -120,13 +120,13 @@ public class BlockManager : MonoBehaviour
             {
                 _forZoneToX = matrixX.x + widthX / 2;
                 _forZoneToZ += widthZ;
-                matrixYLenht--;
+                blocksPerRow--;
             }
             else
             {
                 _forZoneToX = matrixX.x;
                 _forZoneToZ += widthZ;
-                matrixYLenht++;
+                blocksPerRow++;
             }
         }
 
@@ -137,23 +137,23 @@ public class BlockManager : MonoBehaviour
     #region RemakeZone
     public void EraseSection(Transform section)
     {
-        List<Transform> trarr = new List<Transform>();
+        List<Transform> nearChildren = new List<Transform>();
         int chCount = section.childCount;
         for (int i = 0; i < chCount; i++)
         {
             // Only children tagged "Near" go back to the pool; others stay on the section.
             if (section.GetChild(i).CompareTag("Near"))
             {
-                trarr.Add(section.GetChild(i));
+                nearChildren.Add(section.GetChild(i));
             }
         }
 
-        for (int i = 0; i < trarr.Count; i++)
+        for (int i = 0; i < nearChildren.Count; i++)
         {
             // Reparented before deactivation so the block leaves the section and becomes available
             // again.
-            trarr[i].SetParent(parentBlocks);
-            trarr[i].gameObject.SetActive(false);
+            nearChildren[i].SetParent(parentBlocks);
+            nearChildren[i].gameObject.SetActive(false);
         }
     }
     #endregion
